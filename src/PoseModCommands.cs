@@ -352,9 +352,8 @@ namespace garnero
             oneframe(false);
             holdframe(true);
             __Timer += Time.deltaTime;
-            // The displacement per frame is obj2's world position scaled by speed and frame time,
-            // not the offset between the two objects.
-            obj1.GetComponentInChildren<CharacterController>().Move(obj2.transform.position * speed * Time.deltaTime);
+            // The move is along the direction from obj1 to obj2, times speed and frame time.
+            obj1.GetComponentInChildren<CharacterController>().Move((obj2.transform.position - obj1.transform.position).normalized * speed * Time.deltaTime);
             if (__Timer > time)
             {
                 __Timer = 0;
@@ -378,10 +377,14 @@ namespace garnero
         [CommandDescriptionAttribute("Finds an object an a location and places it somewhere else.")]
         public void objposition(Vector3 pos, Vector3 newPos, float distance)
         {
+            // When the search finds nothing, nothing moves and EditObj keeps its previous value.
+            var previous = EditObj;
+            EditObj = null!;
             findtransformat(pos, distance);
-            // This moves EditObj even when the search found nothing, which can be a previously set
-            // object.
-            EditObj.transform.position = newPos;
+            if (EditObj != null)
+                EditObj.transform.position = newPos;
+            else
+                EditObj = previous;
         }
         //Finding And Editing By Transform
         /// <summary>
@@ -1182,9 +1185,9 @@ namespace garnero
         }
         public void setimagesize(float x, float y, float width, float height)
         {
-            // Width and height are both fractions of the screen width. Example: 0.5 and 0.25 on a
-            // 1920-wide screen give 960 by 480 pixels.
-            ImageRect = new Rect(x, y, Screen.width * width, Screen.width * height);
+            // Width is a fraction of the screen width and height of the screen height. Example: 0.5
+            // and 0.25 on a 1920 by 1080 screen give 960 by 270 pixels.
+            ImageRect = new Rect(x, y, Screen.width * width, Screen.height * height);
         }
         public void displayimagefromsize(string filename, string id)
         {
@@ -1491,6 +1494,7 @@ namespace garnero
         }
         public static void gravity__set(Vector3 value)
         {
+            Physics.gravity = value;
         }
         public static void gravity__reset()
         {
@@ -1708,9 +1712,9 @@ namespace garnero
             for (int i = 0; i < componentsInChildren.Length; i++)
             {
                 MonoBehaviour monoBehaviour = componentsInChildren[i];
-                // The name recorded is the owning GameObject's name, not the component type. Each
-                // line is one active MonoBehaviour in the hierarchy.
-                vs.Add("Component:" + monoBehaviour.name);
+                // The name recorded is the component's type name. Each line is one active
+                // MonoBehaviour in the hierarchy.
+                vs.Add("Component:" + monoBehaviour.GetType().Name);
             }
             // The output file is overwritten on every call.
             File.WriteAllLines(kg_PoseMod2.Dir_PoseMod + "ObjectComponents.txt", vs.ToArray());

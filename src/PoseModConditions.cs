@@ -122,8 +122,7 @@ namespace garnero
         [ConditionDescription("Checks if a number is larger than another")]
         public static bool larger(float value1, float value2)
         {
-            // Equal values also return true: larger(3, 3) is true.
-            return value1 >= value2;
+            return value1 > value2;
         }
 
         [ConditionDescription("Checks if a bool is TRUE")]
