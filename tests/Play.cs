@@ -63,6 +63,15 @@ namespace PoseMod.Tests
             return Resources.FindObjectsOfTypeAll<GameObject>().First(g => g.name == name);
         }
 
+        /// <summary>
+        /// A PNG of width x 1 pixels, RGBA bytes a pixel.
+        /// </summary>
+        protected static void WritePng(string path, params byte[] rgba)
+        {
+            using var stream = File.Create(path);
+            new StbImageWriteSharp.ImageWriter().WritePng(rgba, rgba.Length / 4, 1, StbImageWriteSharp.ColorComponents.RedGreenBlueAlpha, stream);
+        }
+
         protected static void Near(Vector3 expected, Vector3 actual)
         {
             Assert.True(Vector3.Distance(expected, actual) < 0.01f, "expected " + expected + ", got " + actual);
