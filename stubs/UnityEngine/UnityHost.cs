@@ -49,9 +49,7 @@ namespace UnityEngine
             }
             foreach (var behaviour in Live())
                 Call(behaviour, "Update");
-            Drawn = new List<string>();
-            foreach (var behaviour in Live())
-                Call(behaviour, "OnGUI");
+            DrawGui();
             Input.released.Clear();
         }
 
@@ -71,11 +69,16 @@ namespace UnityEngine
         public static bool ClickButton(string text)
         {
             clicking = text;
+            DrawGui();
+            clicking = null;
+            return Drawn.Contains("button " + text);
+        }
+
+        private static void DrawGui()
+        {
             Drawn = new List<string>();
             foreach (var behaviour in Live())
                 Call(behaviour, "OnGUI");
-            clicking = null;
-            return Drawn.Contains("button " + text);
         }
 
         /// <summary>Clears every object, the log, input, prefs, scenes and hooks.</summary>
