@@ -1217,9 +1217,10 @@ namespace garnero
             {
                 if (image.ID == id)
                 {
+                    Destroy(image.Image);
                     image.Image = null!;
-                    // Only the component is destroyed. Its empty GameObject remains in the scene.
-                    Destroy(image);
+                    // The image's own GameObject goes with it.
+                    Destroy(image.gameObject);
                 }
             }
         }
@@ -1304,10 +1305,15 @@ namespace garnero
         {
             SceneManager.LoadScene(value, LoadSceneMode.Additive);
         }
+        // The scene bundle opened last. It stays loaded until the next one is opened, as its scene
+        // loads in the next frame, and Unity loads no bundle twice.
+        private static AssetBundle _SceneBundle = null!;
         public static void loadscenefrombundle(string bundleName)
         {
             var file = Generic.GetFile(bundleName);
-            AssetBundle newbundle = AssetBundle.LoadFromFile(file);
+            if (_SceneBundle != null)
+                _SceneBundle.Unload(false);
+            AssetBundle newbundle = _SceneBundle = AssetBundle.LoadFromFile(file);
             if (newbundle.isStreamedSceneAssetBundle)
             {
                 string[] scenePaths = newbundle.GetAllScenePaths();
@@ -1325,12 +1331,14 @@ namespace garnero
         public static void loadsceneaditivefrombundle(string bundleName, string levelname)
         {
             var file = Generic.GetFile(bundleName);
-
-            AssetBundle newbundle = AssetBundle.LoadFromFile(file);
+            if (_SceneBundle != null)
+                _SceneBundle.Unload(false);
+            AssetBundle newbundle = _SceneBundle = AssetBundle.LoadFromFile(file);
             if (newbundle.isStreamedSceneAssetBundle)
             {
                 string[] scenePaths = newbundle.GetAllScenePaths();
-                string sceneName = Path.GetFileNameWithoutExtension(scenePaths[0]);
+                // The scene of the bundle whose file name is levelname.
+                string sceneName = Path.GetFileNameWithoutExtension(Array.Find(scenePaths, path => Path.GetFileNameWithoutExtension(path) == levelname));
                 SceneManager.LoadScene(sceneName, LoadSceneMode.Additive);
             }
         }

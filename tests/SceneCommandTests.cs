@@ -170,7 +170,8 @@ assetbundle.loadasync Hair
 newasset MyHair
 assetbundle.loadasync Hat
 newasset2 MyHat 1 2 3 0 0 0
-skinmeshchange");
+skinmeshchange
+assetbundle.unload");
             Assert.Equal("", commands.ErrorMessage);
             Assert.Equal("Hat", Obj("Body").GetComponent<SkinnedMeshRenderer>().sharedMesh.name);
             Near(new Vector3(1, 2, 3), Obj("MyHat").transform.position);

@@ -127,15 +127,15 @@ audiosource.clip.towww");
         [Fact]
         public void Scenes()
         {
-            File.WriteAllText("PoseMod/bonus.bundle", "scene Assets/Scenes/Bonus.unity");
+            File.WriteAllText("PoseMod/bonus.bundle", "scene Assets/Scenes/Bonus.unity\nscene Assets/Scenes/Garden.unity");
             var loads = new List<string>();
             SceneManager.sceneLoaded += (scene, mode) => loads.Add(scene.name + " " + mode);
             Write("Scenes", "loadlevel HomeScene\nloadlevel2 1\nloadscene TitleScene\nloadscene2 3\nloadsceneaditive WelcomeScene\nloadsceneaditive2 0\n"
-                + "loadscenefrombundle bonus.bundle\nloadsceneaditivefrombundle bonus.bundle Bonus\nrestartday\nreloadscene");
+                + "loadscenefrombundle bonus.bundle\nloadsceneaditivefrombundle bonus.bundle Bonus\nloadsceneaditivefrombundle bonus.bundle Garden\nrestartday\nreloadscene");
             kg_PoseMod2.StartCutscene("Scenes", true);
-            Frames(12);
+            Frames(13);
             Assert.Equal(new[] { "HomeScene Single", "WelcomeScene Single", "TitleScene Single", "HomeScene Single", "WelcomeScene Additive", "TitleScene Additive",
-                "Bonus Single", "Bonus Additive", "Bonus Single", "Bonus Single" }, loads);
+                "Bonus Single", "Bonus Additive", "Garden Additive", "Bonus Single", "Bonus Single" }, loads);
         }
 
         [Fact]

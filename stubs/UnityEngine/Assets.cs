@@ -104,15 +104,18 @@ namespace UnityEngine
     /// </summary>
     public class AssetBundle : Object
     {
+        /// <summary>The files of the bundles loaded and not yet unloaded.</summary>
+        internal static readonly HashSet<string> loaded = new HashSet<string>();
         private readonly List<string> assets = new List<string>(), scenes = new List<string>();
+        private string path;
         private bool unloaded;
 
-        /// <summary>Null when the file does not exist.</summary>
+        /// <summary>Null when the file does not exist or, as in Unity, is already loaded.</summary>
         public static AssetBundle LoadFromFile(string path)
         {
-            if (!File.Exists(path))
+            if (!File.Exists(path) || !loaded.Add(Path.GetFullPath(path)))
                 return null;
-            var bundle = new AssetBundle { name = Path.GetFileName(path) };
+            var bundle = new AssetBundle { name = Path.GetFileName(path), path = Path.GetFullPath(path) };
             foreach (var line in File.ReadAllLines(path).Select(l => l.Trim().Split(new[] { ' ' }, 2)).Where(l => l.Length == 2))
                 (line[0] == "scene" ? bundle.scenes : bundle.assets).Add(line[1]);
             return bundle;
@@ -135,6 +138,10 @@ namespace UnityEngine
             return new AssetBundleRequest { asset = asset };
         }
 
-        public void Unload(bool unloadAllLoadedObjects) => unloaded = true;
+        public void Unload(bool unloadAllLoadedObjects)
+        {
+            unloaded = true;
+            loaded.Remove(path);
+        }
     }
 }

@@ -81,7 +81,7 @@ namespace UnityEngine
                 Call(behaviour, "OnGUI");
         }
 
-        /// <summary>Clears every object, the log, input, prefs, scenes and hooks.</summary>
+        /// <summary>Clears every object, the log, input, prefs, scenes, bundles and hooks.</summary>
         public static void Reset()
         {
             foreach (var g in GameObject.all)
@@ -92,6 +92,7 @@ namespace UnityEngine
             Drawn = new List<string>();
             QuitRequested = false;
             pendingLoads.Clear();
+            AssetBundle.loaded.Clear();
             SceneManager.Reset();
             Application.loadedLevelName = "";
             Input.held.Clear();
