@@ -1517,10 +1517,11 @@ namespace garnero
         {
             oneframe(false);
             holdframe(true);
-            // Each frame closes a deltaTime*speed fraction of the remaining gap. The hold ends
-            // within 0.01 of the target, and the gap shrinks in ever smaller steps.
-            obj.transform.eulerAngles = Vector3.Lerp(obj.transform.eulerAngles, rot, (Time.deltaTime * speed));
-            if (Vector3.Distance(obj.transform.eulerAngles, rot) <= 0.01f)
+            // Each frame closes a deltaTime*speed fraction of the remaining turn, the shorter way
+            // round. The hold ends within 0.01 degrees of the target, and the turn shrinks in ever
+            // smaller steps.
+            obj.transform.rotation = Quaternion.Lerp(obj.transform.rotation, Quaternion.Euler(rot), (Time.deltaTime * speed));
+            if (Quaternion.Angle(obj.transform.rotation, Quaternion.Euler(rot)) <= 0.01f)
                 holdframe(false);
         }
         public void smoothposition(GameObject obj, Vector3 pos, float speed)

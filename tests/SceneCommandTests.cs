@@ -70,6 +70,7 @@ refmovesomething Player Cube 0.1 10
 log moved
 smoothposition Cube 0,0,0 5
 smoothrotation3 Cube 0,90,0 5
+smoothrotation3 Sun 0,-90,0 5
 refmovevector3 Player 0.1 10 0 1 0
 log done", 4);
             Assert.Empty(UnityHost.Log);
@@ -81,6 +82,7 @@ log done", 4);
             Assert.InRange(player.y, 1, 1.4f);
             Near(Vector3.zero, Obj("Cube").transform.position);
             Near(new Vector3(0, 90, 0), Obj("Cube").transform.eulerAngles);
+            Near(new Vector3(0, 270, 0), Obj("Sun").transform.eulerAngles);
         }
 
         [Fact]

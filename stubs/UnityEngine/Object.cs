@@ -223,7 +223,7 @@ namespace UnityEngine
 
     /// <summary>
     /// World values are the parent's world values plus the local ones; no parent rotation or
-    /// scale is applied.
+    /// scale is applied. As in Unity, world euler angles read back within 0 to 360.
     /// </summary>
     public class Transform : Component, IEnumerable
     {
@@ -243,7 +243,7 @@ namespace UnityEngine
 
         public Vector3 eulerAngles
         {
-            get => parentTransform is null ? localEulerAngles : parentTransform.eulerAngles + localEulerAngles;
+            get => Quaternion.Wrap(parentTransform is null ? localEulerAngles : parentTransform.eulerAngles + localEulerAngles);
             set => localEulerAngles = parentTransform is null ? value : value - parentTransform.eulerAngles;
         }
 
