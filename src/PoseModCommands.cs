@@ -723,32 +723,32 @@ namespace garnero
         //ANIMATIONS
         public static void anim__play(GameObject obj, string anim)
         {
-            _UnityEngine.Assembly_AnimationModule.GetAnimation(obj).Play(anim);
+            obj.GetComponentInChildren<Animation>().Play(anim);
         }
         public static void anim__stop(GameObject obj)
         {
-            _UnityEngine.Assembly_AnimationModule.GetAnimation(obj).Stop();
+            obj.GetComponentInChildren<Animation>().Stop();
         }
         public static void anim__crossfade(GameObject obj, string anim)
         {
-            _UnityEngine.Assembly_AnimationModule.GetAnimation(obj).CrossFade(anim);
+            obj.GetComponentInChildren<Animation>().CrossFade(anim);
         }
         public static void anim__speed(GameObject obj, string anim, float value)
         {
-            _UnityEngine.Assembly_AnimationModule.GetAnimation(obj).SetClipSpeed(anim, value);
+            obj.GetComponentInChildren<Animation>()[anim].speed = value;
         }
         public static void anim__loop(GameObject obj, string anim, bool value)
         {
             // True maps to looping and false to play once.
-            _UnityEngine.Assembly_AnimationModule.GetAnimation(obj).SetClipWrap(anim, value ? (int)WrapMode.Loop : (int)WrapMode.Once);
+            obj.GetComponentInChildren<Animation>()[anim].wrapMode = value ? WrapMode.Loop : WrapMode.Once;
         }
         public static void anim__weight(GameObject obj, string anim, float value)
         {
-            _UnityEngine.Assembly_AnimationModule.GetAnimation(obj).SetClipWeight(anim, value);
+            obj.GetComponentInChildren<Animation>()[anim].weight = value;
         }
         public static void anim__setname(GameObject obj, string anim, string value)
         {
-            _UnityEngine.Assembly_AnimationModule.GetAnimation(obj).SetClipName(anim, value);
+            obj.GetComponentInChildren<Animation>()[anim].name = value;
         }
         public static void refexistinganimationstop(GameObject obj)
         {
