@@ -13,14 +13,14 @@ namespace garnero
         public bool _OneFrame;
         public bool _HoldFrame;
         public GameObject EditObj = null!;
-        private float __Timer;
+        private float _Timer;
         public AssetBundle _Bundle = null!;
         public GameObject _NewAsset = null!;
         public GameObject _AssetsObj = null!;
         public Texture2D _Tex = null!;
         public Texture2D _Tex2 = null!;
         Rect ImageRect;
-        private WWW _wWW = null!;
+        private WWW _www = null!;
         private AudioSource _audioSource = null!;
         public void _test()
         {
@@ -66,16 +66,16 @@ namespace garnero
                 // One-frame mode is switched off so the runner returns once per frame. Otherwise
                 // the timer would never see more than one deltaTime.
                 _OneFrame = false;
-                __Timer = 0;
+                _Timer = 0;
                 return;
             }
-            // __Timer is shared with the move commands, so only one timed command should be in
+            // _Timer is shared with the move commands, so only one timed command should be in
             // progress at a time.
-            __Timer += Time.deltaTime;
-            if (__Timer >= value)
+            _Timer += Time.deltaTime;
+            if (_Timer >= value)
             {
                 _HoldFrame = false;
-                __Timer = 0;
+                _Timer = 0;
             }
         }
 
@@ -330,15 +330,15 @@ namespace garnero
             // the timer passes time, then releases it.
             oneframe(false);
             holdframe(true);
-            __Timer += Time.deltaTime;
+            _Timer += Time.deltaTime;
             // The object needs a CharacterController on itself or a child. The move is direction
             // times speed times frame time. Example: (1,0,0) at speed 2 and 0.02 s per frame moves
             // 0.04 units per frame.
             obj.GetComponentInChildren<CharacterController>().Move(location * speed * Time.deltaTime);
             // The test is strictly greater, so time 0 still moves the object for one frame.
-            if (__Timer > time)
+            if (_Timer > time)
             {
-                __Timer = 0;
+                _Timer = 0;
                 holdframe(false);
             }
 
@@ -351,12 +351,12 @@ namespace garnero
         {
             oneframe(false);
             holdframe(true);
-            __Timer += Time.deltaTime;
+            _Timer += Time.deltaTime;
             // The move is along the direction from obj1 to obj2, times speed and frame time.
             obj1.GetComponentInChildren<CharacterController>().Move((obj2.transform.position - obj1.transform.position).normalized * speed * Time.deltaTime);
-            if (__Timer > time)
+            if (_Timer > time)
             {
-                __Timer = 0;
+                _Timer = 0;
                 holdframe(false);
             }
 
@@ -1345,19 +1345,19 @@ namespace garnero
         //Sounds
         public void openwww(string filename)
         {
-            _wWW = new WWW("file:///" + Application.streamingAssetsPath + "/" + filename);
+            _www = new WWW("file:///" + Application.streamingAssetsPath + "/" + filename);
         }
         public void waitforwww__mmm()
         {
             // This holds the command each frame until the request has finished, then releases it.
-            if (!_wWW.isDone)
+            if (!_www.isDone)
                 holdframe(true);
             else
                 holdframe(false);
         }
         public void disposewww()
         {
-            _wWW.Dispose();
+            _www.Dispose();
         }
         public void addtothing__audiosource(GameObject obj)
         {
@@ -1381,7 +1381,7 @@ namespace garnero
         }
         public void audiosource__clip__towww()
         {
-            _audioSource.clip = _wWW.GetAudioClip();
+            _audioSource.clip = _www.GetAudioClip();
         }
         public void audiosource__play()
         {
