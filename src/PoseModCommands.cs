@@ -411,13 +411,13 @@ namespace garnero
         {
             // Only active objects are searched, and the first one within distance wins. The search
             // order depends on Unity.
-            GameObject[] loda = (GameObject[])FindObjectsOfType(typeof(GameObject));
-            foreach (GameObject lod in loda)
+            GameObject[] objects = (GameObject[])FindObjectsOfType(typeof(GameObject));
+            foreach (GameObject gameObject in objects)
             {
                 // If nothing lies within distance, EditObj keeps its previous value.
-                if (Vector3.Distance(lod.transform.position, location) < distance)
+                if (Vector3.Distance(gameObject.transform.position, location) < distance)
                 {
-                    seteditobject(lod);
+                    seteditobject(gameObject);
                     break;
                 }
             }
@@ -480,8 +480,8 @@ namespace garnero
         public void newasset(string assetname)
         {
             // This instantiates whatever the last assetbundle__loadasync call stored.
-            _AssetsObj = Instantiate(_NewAsset, Vector3.zero, Quaternion.identity) as GameObject;
-            _AssetsObj!.name = assetname;
+            _AssetsObj = Instantiate(_NewAsset, Vector3.zero, Quaternion.identity);
+            _AssetsObj.name = assetname;
         }
         public void newasset2(string assetname, float px, float py, float pz, float rx, float ry, float rz)
         {
@@ -489,8 +489,8 @@ namespace garnero
         }
         public void newasset2(string assetname, Vector3 pos, Vector3 rot)
         {
-            _AssetsObj = Instantiate(_NewAsset, pos, Quaternion.Euler(rot)) as GameObject;
-            _AssetsObj!.name = assetname;
+            _AssetsObj = Instantiate(_NewAsset, pos, Quaternion.Euler(rot));
+            _AssetsObj.name = assetname;
         }
         public void skinmeshchange()
         {
@@ -579,10 +579,10 @@ namespace garnero
         {
             // The texture component is added once per object and reused, so each call reloads into
             // the same Tex0.
-            var cc = EditObj.GetComponent<pm_TextureModule>() ?? EditObj.AddComponent<pm_TextureModule>();
+            var textureModule = EditObj.GetComponent<pm_TextureModule>() ?? EditObj.AddComponent<pm_TextureModule>();
             var file = Generic.GetFile(filename);
-            kgcorlib.kgcorlib.LoadImage(cc.Tex0, file);
-            EditObj.GetComponentInChildren<SkinnedMeshRenderer>().materials[material].mainTexture = cc.Tex0;
+            kgcorlib.kgcorlib.LoadImage(textureModule.Tex0, file);
+            EditObj.GetComponentInChildren<SkinnedMeshRenderer>().materials[material].mainTexture = textureModule.Tex0;
         }
         public class pm_TextureModule : MonoBehaviour
         {
@@ -612,9 +612,9 @@ namespace garnero
         [CommandDescriptionAttribute("Creates a new empty object.")]
         public static void newempty(string name, Vector3 position, Vector3 rotation)
         {
-            var z = new GameObject(name);
-            refposition(z, position);
-            refrotation3(z, rotation);
+            var empty = new GameObject(name);
+            refposition(empty, position);
+            refrotation3(empty, rotation);
         }
         //MISCELLANEOUS
         public static void flycamera(bool value)
@@ -704,19 +704,19 @@ namespace garnero
             // The list includes obj itself and only active children. Lines are appended, so
             // calling again adds to the same file.
             var joints = obj.GetComponentsInChildren<Transform>();
-            foreach (Transform Joint in joints)
+            foreach (Transform joint in joints)
             {
                 // The path is resolved and the file is opened again for every name.
-                File.AppendAllText(Generic.GetFile(filename), Joint.name + "\r\n");
+                File.AppendAllText(Generic.GetFile(filename), joint.name + "\r\n");
             }
         }
         public static void saveparents(string filename, GameObject obj)
         {
             // The list runs from obj up to the scene root, one name per line.
             var joints = obj.GetComponentsInParent<Transform>();
-            foreach (Transform Joint in joints)
+            foreach (Transform joint in joints)
             {
-                File.AppendAllText(Generic.GetFile(filename), Joint.name + "\r\n");
+                File.AppendAllText(Generic.GetFile(filename), joint.name + "\r\n");
             }
         }
 
@@ -811,8 +811,7 @@ namespace garnero
                 // previous one.
                 if (PlayerPrefs.GetInt("EnableCutscenePluginDebug") == 1)
                 {
-                    var _text = kg_PoseMod2.Dir_PoseMod + "CutsceneError.txt";
-                    File.WriteAllText(_text, e.ToString());
+                    File.WriteAllText(kg_PoseMod2.Dir_PoseMod + "CutsceneError.txt", e.ToString());
                 }
             }
         }
@@ -878,11 +877,9 @@ namespace garnero
             {
                 if (transform.gameObject.name == name)
                 {
-                    var l = transform.gameObject.GetComponentsInChildren<Renderer>();
-                    foreach (Renderer mesh in l)
+                    foreach (Renderer mesh in transform.gameObject.GetComponentsInChildren<Renderer>())
                     {
-                        var count = mesh.materials;
-                        foreach (Material mat in count)
+                        foreach (Material mat in mesh.materials)
                             mat.color = color;
                     }
                 }
@@ -1248,9 +1245,9 @@ namespace garnero
         [CommandDescriptionAttribute("Makes an object ignore collision with any objects named [name].")]
         public static void ignorecol(GameObject obj, string name)
         {
-            Collider[] res = FindObjectsOfType<Collider>();
+            Collider[] colliders = FindObjectsOfType<Collider>();
 
-            foreach (Collider col in res)
+            foreach (Collider col in colliders)
             {
                 // The obj collider is its first collider in the hierarchy. Every active collider
                 // named name is paired with it.
@@ -1551,16 +1548,16 @@ namespace garnero
         public static void loadprefab(string obj, Vector3 pos, Vector3 rot)
         {
             GameObject[] gameObjects = Resources.FindObjectsOfTypeAll<GameObject>();
-            foreach (GameObject bundle in gameObjects)
+            foreach (GameObject original in gameObjects)
             {
-                if (bundle.name == obj)
+                if (original.name == obj)
                 {
                     // Every object with that name is cloned, including inactive ones and loaded
                     // assets, because FindObjectsOfTypeAll is used.
-                    var g = Instantiate(bundle);
-                    g.transform.position = pos;
-                    g.transform.eulerAngles = rot;
-                    g.name = obj;
+                    var clone = Instantiate(original);
+                    clone.transform.position = pos;
+                    clone.transform.eulerAngles = rot;
+                    clone.name = obj;
                 }
             }
         }
@@ -1578,9 +1575,9 @@ namespace garnero
         }
         public static void toggleallparticlesystems(bool value)
         {
-            ParticleSystem[] gameObjects = Resources.FindObjectsOfTypeAll<ParticleSystem>();
+            ParticleSystem[] particleSystems = Resources.FindObjectsOfTypeAll<ParticleSystem>();
             // This includes inactive systems and particle system assets that are not in the scene.
-            foreach (ParticleSystem particle in gameObjects)
+            foreach (ParticleSystem particle in particleSystems)
                 particle.enableEmission = value;
         }
 
@@ -1591,7 +1588,7 @@ namespace garnero
         {
             var _infos = new string[5000];
             // The child names start at slot 24, right after the fixed header in slots 0 to 23.
-            int ini = 24;
+            int slot = 24;
             _infos[0] = "Name:" + obj.name;
             _infos[1] = "Tag:" + obj.tag;
             _infos[2] = "Layer:" + obj.layer;
@@ -1621,9 +1618,8 @@ namespace garnero
             var children = obj.GetComponentsInChildren<Transform>();
             for (int i = 0; i < children.Length; i++)
             {
-                Transform child = children[i];
-                _infos[ini] = child.name;
-                ini++;
+                _infos[slot] = children[i].name;
+                slot++;
             }
             File.WriteAllLines(Application.streamingAssetsPath + "/" + obj.name + " Infos.txt", _infos);
         }
@@ -1645,10 +1641,10 @@ namespace garnero
                     light.AddComponent<Light>().type = LightType.Point;
                     break;
                 case "Spot":
-                    var lignt = light.AddComponent<Light>();
-                    lignt.type = LightType.Spot;
-                    lignt.spotAngle = spotAngle;
-                    lignt.GetComponentInChildren<Light>().range = range;
+                    var spot = light.AddComponent<Light>();
+                    spot.type = LightType.Spot;
+                    spot.spotAngle = spotAngle;
+                    spot.GetComponentInChildren<Light>().range = range;
                     break;
             }
         }
@@ -1701,32 +1697,31 @@ namespace garnero
         /// </summary>
         public static void getobjectcomponents(GameObject obj)
         {
-            List<string> vs = new List<string>();
+            List<string> lines = new List<string>();
             Transform transform = obj.transform;
-            vs.Add(obj.transform.name);
+            lines.Add(obj.transform.name);
             while (true)
             {
                 if (!(transform.parent == null))
                 {
                     // The path is built by prefixing each ancestor name. Example: root "A" with
                     // child "B" and obj "C" gives "A/B/C".
-                    vs[0] = transform.parent.name + "/" + vs[0];
+                    lines[0] = transform.parent.name + "/" + lines[0];
                     transform = transform.parent;
                     continue;
                 }
                 break;
             }
-            vs[0] = "Path:" + vs[0];
+            lines[0] = "Path:" + lines[0];
             MonoBehaviour[] componentsInChildren = obj.GetComponentsInChildren<MonoBehaviour>();
             for (int i = 0; i < componentsInChildren.Length; i++)
             {
-                MonoBehaviour monoBehaviour = componentsInChildren[i];
                 // The name recorded is the component's type name. Each line is one active
                 // MonoBehaviour in the hierarchy.
-                vs.Add("Component:" + monoBehaviour.GetType().Name);
+                lines.Add("Component:" + componentsInChildren[i].GetType().Name);
             }
             // The output file is overwritten on every call.
-            File.WriteAllLines(kg_PoseMod2.Dir_PoseMod + "ObjectComponents.txt", vs.ToArray());
+            File.WriteAllLines(kg_PoseMod2.Dir_PoseMod + "ObjectComponents.txt", lines.ToArray());
         }
         public string ErrorMessage = "";
 
