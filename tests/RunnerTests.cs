@@ -6,7 +6,7 @@ using Xunit;
 namespace PoseMod.Tests
 {
     /// <summary>
-    /// Jobs 4, 5 and 6: running a cutscene, conditions and random values.
+    /// Running a cutscene, conditions and random values.
     /// </summary>
     public class RunnerTests : Play
     {

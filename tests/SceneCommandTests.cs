@@ -7,7 +7,7 @@ using Xunit;
 namespace PoseMod.Tests
 {
     /// <summary>
-    /// Jobs 7 to 16: what the commands do to the scene's objects.
+    /// What the commands do to the scene's objects.
     /// </summary>
     public class SceneCommandTests : Play
     {

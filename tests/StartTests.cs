@@ -6,7 +6,7 @@ using Xunit;
 namespace PoseMod.Tests
 {
     /// <summary>
-    /// Jobs 1, 2 and 3: the game's start, its scene hooks and the PoseMod menu.
+    /// The game's start, its scene hooks and the PoseMod menu.
     /// </summary>
     public class StartTests : Play
     {

@@ -20,7 +20,7 @@ namespace PoseMod.Tests
     }
 
     /// <summary>
-    /// Jobs 17 to 26: files, plugins, keys, the screen, sound, scenes, time, prefs and the camera.
+    /// Files, plugins, keys, the screen, sound, scenes, time, prefs and the camera.
     /// </summary>
     public class SystemCommandTests : Play
     {
